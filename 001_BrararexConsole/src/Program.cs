@@ -338,7 +338,7 @@ namespace BrararexConsole
 
                             case ".alu":
                                 // Change the value of the ALU register
-                                cmdRegister(CPURegister.ALU, newArgs);
+                                cmdRegister(CPURegister.ALUr, newArgs);
                                 break;
 
                             case ".usp":
@@ -1453,7 +1453,7 @@ namespace BrararexConsole
                 Console.Write("MDR=" + CPU.GetRegister(CPURegister.MDR, Base.hex) + " ");
                 Console.Write("ALUx=" + CPU.GetRegister(CPURegister.ALUx, Base.hex) + " ");
                 Console.Write("ALUy=" + CPU.GetRegister(CPURegister.ALUy, Base.hex) + " ");
-                Console.Write("ALU=" + CPU.GetRegister(CPURegister.ALU, Base.hex) + " ");
+                Console.Write("ALU=" + CPU.GetRegister(CPURegister.ALUr, Base.hex) + " ");
                 Console.Write("USP=" + CPU.GetRegister(CPURegister.USP, Base.hex) + " ");
                 Console.Write("SSP=" + CPU.GetRegister(CPURegister.SSP, Base.hex) + " ");
                 Console.WriteLine();
@@ -1466,7 +1466,7 @@ namespace BrararexConsole
 
                 Console.Write("INC=" + CPU.GetRegister(CPURegister.INC, Base.hex) + " ");
                 Console.Write("         ");
-                Console.Write("PSR=" + CPU.GetRegister(CPURegister.PSR, Base.bin));
+                Console.Write("PSR=" + CPU.GetRegister(CPURegister.PSR, Base.binary));
                 Console.WriteLine();
 
                 // Show the mnemonic of the current instruction
@@ -1516,9 +1516,9 @@ namespace BrararexConsole
 
                 Console.Write("                  ");
                 Console.Write("ALUy=" + CPU.GetRegister(CPURegister.ALUy, Base.hex) + " ");
-                Console.Write("ALU=" + CPU.GetRegister(CPURegister.ALU, Base.hex));
+                Console.Write("ALU=" + CPU.GetRegister(CPURegister.ALUr, Base.hex));
                 Console.Write("       ");
-                Console.Write("PSR=" + CPU.GetRegister(CPURegister.PSR, Base.bin));
+                Console.Write("PSR=" + CPU.GetRegister(CPURegister.PSR, Base.binary));
                 Console.WriteLine();
 
                 // Now, get the current instruction and display the mnemonic breakdown to the user.
@@ -1796,13 +1796,63 @@ namespace BrararexConsole
         // ==================================
         private static void cmdJasm(string[] arguments)
         {
-            Console.WriteLine("Assembler testbed not yet implemented");
+            // Assemble <source> with the instruction set into machine code in <output>
+            if (arguments.Length == 3)
+            {
+                Brararex.Hardware.supportMethods.updateFileLocation(ref arguments[1], "BRARAREX");
+                BrararexAssembler assembler = new BrararexAssembler();
+                assembler.loadFirmware(instructionSet);
+                // A missing source is reported by the assembler itself
+                assembler.loadAssemblyCode(arguments[1]);
+                if (File.Exists(arguments[1]))
+                {
+                    assembler.setOutputToMachineCode(true);
+                    assembler.assemble();
+                    assembler.performSave(arguments[2]);
+                    Console.WriteLine("Assembly completed with " + assembler.Errors + " errors");
+                }
+            }
+            else
+            {
+                Console.WriteLine("Incorrect number of parameters on command line");
+            }
         }   // end-method
 
         // =====================================
         private static void cmdJCC(string[] arguments)
         {
-            Console.WriteLine("Compiler testbed not yet implemented");
+            // Compile the C-- <source> into the assembler listing in <output>
+            if (arguments.Length == 3)
+            {
+                Brararex.Hardware.supportMethods.updateFileLocation(ref arguments[1], "BRARAREX");
+                if (File.Exists(arguments[1]))
+                {
+                    Parser parser = new Parser(new Scanner(arguments[1]));
+                    // The errors are shown as they are found
+                    parser.Parse();
+                    if (parser.errors.count == 0)
+                    {
+                        File.WriteAllText(arguments[2], parser.gen.getOutput() + Environment.NewLine);
+                        Console.WriteLine("Compiled with no errors");
+                    }
+                    else if (parser.errors.count == 1)
+                    {
+                        Console.WriteLine("Compilation failed with 1 error");
+                    }
+                    else
+                    {
+                        Console.WriteLine("Compilation failed with " + parser.errors.count + " errors");
+                    }
+                }
+                else
+                {
+                    Console.WriteLine("Source file does not exist");
+                }
+            }
+            else
+            {
+                Console.WriteLine("Incorrect number of parameters on command line");
+            }
         }   // end-method
 
         // =======================================
@@ -1814,7 +1864,7 @@ namespace BrararexConsole
             if (arguments.Length == 1)
             {
                 // just display the register
-                Console.WriteLine(register + "=" + CPU.GetRegister(register, Base.hex) + " (" + CPU.GetRegister(register, Base.bin) + ")");
+                Console.WriteLine(register + "=" + CPU.GetRegister(register, Base.hex) + " (" + CPU.GetRegister(register, Base.binary) + ")");
                 return;
             }
             else if (arguments.Length == 2)
@@ -2310,10 +2360,10 @@ namespace BrararexConsole
                             {
                                 if (Brararex.Hardware.supportMethods.isNumber(lineParts[1], ref offset) == 0)
                                 {
-                                    // Errors set msg but it is never printed here, and loading
-                                    // carries on with the next line.
+                                    // Errors are shown, and loading carries on with the next line.
                                     lineNo = p + 1;
                                     msg = "Invalid data value at line " + lineNo;
+                                    Console.WriteLine(msg);
                                 }
                                 else
                                 {
@@ -2325,6 +2375,7 @@ namespace BrararexConsole
                             {
                                 lineNo = p + 1;
                                 msg = "Invalid data value at line " + lineNo;
+                                Console.WriteLine(msg);
                             }
                         }
                         else if (lineParts[0].Equals("lpc", StringComparison.CurrentCultureIgnoreCase))
@@ -2335,18 +2386,21 @@ namespace BrararexConsole
                                 {
                                     lineNo = p + 1;
                                     msg = "Invalid data value at line " + lineNo;
+                                    Console.WriteLine(msg);
                                 }
                                 else
                                 {
                                     // valid number
                                     cpu.SetRegister(CPURegister.PC, offset);
                                     msg = "PC=" + cpu.GetRegister(CPURegister.PC, Base.hex);
+                                    Console.WriteLine(msg);
                                 }
                             }
                             else
                             {
                                 lineNo = p + 1;
                                 msg = "Invalid data value at line " + lineNo;
+                                Console.WriteLine(msg);
                             }
                         }
                         else if (lineParts[0].Equals("32bit", StringComparison.CurrentCultureIgnoreCase))
@@ -2366,6 +2420,7 @@ namespace BrararexConsole
                                 {
                                     lineNo = p + 1;
                                     msg = "Invalid data value at line " + lineNo;
+                                    Console.WriteLine(msg);
                                 }
                                 else
                                 {
@@ -2500,10 +2555,9 @@ namespace BrararexConsole
                     for (p = start; p <= stop; p++)
                     {
                         // start a new line
-                        if ((p % nl) == 0)
+                        if (((p % nl) == 0) || (p == start))
                         {
-                            // This first-row check means a start off a multiple of eight has no
-                            // address prefix, since line is only begun when p%8 is 0.
+                            // The first row starts at start, even off a multiple of eight.
                             line = Brararex.Hardware.supportMethods.FormatUshort(t, Base.hex) + " : ";
                         }
 

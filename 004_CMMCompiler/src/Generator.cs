@@ -152,6 +152,8 @@ public class Generator
 			
 			CompToken ct = new CompToken();
 			
+			i = "^" + i;
+			
 			supportMethods.isNumber(i, ref intVal);
 			
 			ct.integerVal = intVal;
