@@ -8,12 +8,12 @@ using System.Collections;
 public class Parser {
 	const int minErrDist = 2; // tokens to read after an error before the next one is reported
 
-	public Scanner scanner;
+	private Scanner scanner;
 	public Errors errors;
 	public Generator gen;
 
-	public Token t;    // last token read
-	public Token la;   // lookahead token
+	private Token t;    // last token read
+	private Token la;   // lookahead token
 	private int errDist = minErrDist;
 	private ArrayList exprTokens = null; // while not null, the text of each token read
 

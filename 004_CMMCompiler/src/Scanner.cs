@@ -44,7 +44,7 @@ public class Scanner {
 	const int EOL = '\n';
 	const int noSym = 37;
 
-	public Buffer buffer;
+	private Buffer buffer;
 	private int ch = 0;
 	private int line = 1;
 	private int col = 0;
