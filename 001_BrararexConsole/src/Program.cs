@@ -1682,7 +1682,7 @@ namespace BrararexConsole
             if (arguments.Length == 2)
             {
                 a = arguments[1];
-                l = handyNumber.ToString();
+                l = "^" + handyNumber;
                 dis = "nodis";
                 fil = "";
             }

@@ -1338,7 +1338,8 @@ namespace Brararex.Hardware
 							count++;
 							sra = sra + supportMethods.FormatUshort(value, Base.hex, 2);
 						}
-						prevch = ch;
+						// An escape ends at its second character, so that one starts no new escape.
+						prevch = (prevch == '\\') ? '-' : ch;
 					}
 				}
 				else

@@ -246,7 +246,7 @@ namespace Brararex.Hardware
 					// ALUX + ~ALUY + 1, computed in Int32. Bit 16 becomes C for UpdateFlagC, so
 					// C=1 means no borrow. For example, 5-3 gives 0x10002, so C=1, while 3-5 gives
 					// 0xFFFE, so C=0.
-					result = Register[ALUX] + ~Register[ALUY] + 1;
+					result = Register[ALUX] + (UInt16)~Register[ALUY] + 1;
 					Register[ALUR] = (UInt16)result;
 
 					UpdateFlagC(result);

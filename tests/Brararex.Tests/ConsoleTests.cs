@@ -49,11 +49,13 @@ namespace Brararex.Tests
         [Fact]
         public void MemoryDumpOffARowBoundaryStartsWithItsAddress()
         {
-            string output = Programs.Console("bf $100 $10f $aaaa\nmd $103 5\nmd $106 4", dir);
+            string output = Programs.Console("bf $100 $10f $aaaa\nmd $103 5\nmd $106 4\nmd $101", dir);
 
             Assert.Contains("0103 : aaaa aaaa aaaa aaaa aaaa \n", output);
             // a row still breaks at a multiple of eight
             Assert.Contains("0106 : aaaa aaaa \n0108 : aaaa aaaa \n", output);
+            // with no length, ten words
+            Assert.Contains("0101 : aaaa aaaa aaaa aaaa aaaa aaaa aaaa \n0108 : aaaa aaaa aaaa \n", output);
         }
 
         // ---- the instruction set ----------------------------------------------------------------
@@ -143,7 +145,8 @@ namespace Brararex.Tests
                 "        ORG  $0100\n" +
                 "        LPC  $0100\n" +
                 "        MOVE #$00DF,USP\n" +
-                "        CMP  #1,D0             * N = 1, C = 1 (borrow), Z = 0\n" +
+                "        MOVE #$FFFF,D0\n" +
+                "        CMP  #1,D0             * N = 1, C = 1 (no borrow), Z = 0\n" +
                 "        JSR  sub\n" +
                 "        MOVE #7,D3\n" +
                 "        HALT\n" +
