@@ -2345,6 +2345,7 @@ namespace BrararexConsole
 
                 for (int p = 0; p < allLines.Length; p++)
                 {
+                    msg = "";
 
                     // If the line has 0 params, ignore it
                     lineParts = allLines[p].Split(sep2, StringSplitOptions.RemoveEmptyEntries);
@@ -2363,7 +2364,6 @@ namespace BrararexConsole
                                     // Errors are shown, and loading carries on with the next line.
                                     lineNo = p + 1;
                                     msg = "Invalid data value at line " + lineNo;
-                                    Console.WriteLine(msg);
                                 }
                                 else
                                 {
@@ -2375,7 +2375,6 @@ namespace BrararexConsole
                             {
                                 lineNo = p + 1;
                                 msg = "Invalid data value at line " + lineNo;
-                                Console.WriteLine(msg);
                             }
                         }
                         else if (lineParts[0].Equals("lpc", StringComparison.CurrentCultureIgnoreCase))
@@ -2386,21 +2385,18 @@ namespace BrararexConsole
                                 {
                                     lineNo = p + 1;
                                     msg = "Invalid data value at line " + lineNo;
-                                    Console.WriteLine(msg);
                                 }
                                 else
                                 {
                                     // valid number
                                     cpu.SetRegister(CPURegister.PC, offset);
                                     msg = "PC=" + cpu.GetRegister(CPURegister.PC, Base.hex);
-                                    Console.WriteLine(msg);
                                 }
                             }
                             else
                             {
                                 lineNo = p + 1;
                                 msg = "Invalid data value at line " + lineNo;
-                                Console.WriteLine(msg);
                             }
                         }
                         else if (lineParts[0].Equals("32bit", StringComparison.CurrentCultureIgnoreCase))
@@ -2420,7 +2416,6 @@ namespace BrararexConsole
                                 {
                                     lineNo = p + 1;
                                     msg = "Invalid data value at line " + lineNo;
-                                    Console.WriteLine(msg);
                                 }
                                 else
                                 {
@@ -2434,6 +2429,12 @@ namespace BrararexConsole
                         }   // end-if
 
                     }   // eniif
+
+                    // Each line's error, or the new PC, is shown once the line is read.
+                    if (msg != "")
+                    {
+                        Console.WriteLine(msg);
+                    }
 
                 }   // end-for
                 // Missing files end in the else branch; an existing file returns here without any
