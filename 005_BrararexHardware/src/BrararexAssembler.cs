@@ -895,7 +895,8 @@ namespace Brararex.Hardware
 						s = s + ch;
 					}
 				}
-				previousChar = ch;
+				// An escape ends at its second character, so that one starts no new escape.
+				previousChar = (previousChar == '\\') ? '0' : ch;
 			}
 			if (s.ToString() != "")
 			{
@@ -1431,7 +1432,8 @@ namespace Brararex.Hardware
 					ss = "";
 				}
 				
-				prevch = ch;
+				// An escape ends at its second character, so that one starts no new escape.
+				prevch = (prevch == '\\') ? '-' : ch;
 			}
 			if (ss != "")
 			{

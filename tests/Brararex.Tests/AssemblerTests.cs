@@ -54,6 +54,7 @@ namespace Brararex.Tests
                 "        DC.B 'a\\tb\\n',0\n" +
                 "        DC.B 'it\\'s'\n" +
                 "        DC.B 'a\\\\n',0           * an escaped backslash, then n\n" +
+                "        DC.B 'a\\\\',0            * ends in a backslash\n" +
                 "table   DC.W 5,#table,#size\n" +
                 "buf     DS.W #size\n" +
                 "        DS.W 2\n" +
@@ -62,8 +63,8 @@ namespace Brararex.Tests
                 "        USE  " + lib + "\n");
             assembler.setOutputToMachineCode(true);
 
-            Assert.Equal("ORG $0200\nLPC $0204\n4142\n0100\n6109\n620A\n0000\n6974\n2773\n615C\n6E00\n" +
-                "0005\n0209\n0003\n0000\n0000\n0000\n0000\n0000\n0700\n0211\n0100\n0000\n",
+            Assert.Equal("ORG $0200\nLPC $0204\n4142\n0100\n6109\n620A\n0000\n6974\n2773\n615C\n6E00\n615C\n0000\n" +
+                "0005\n020B\n0003\n0000\n0000\n0000\n0000\n0000\n0700\n0213\n0100\n0000\n",
                 assembler.assemble().Replace("\r\n", "\n"));
             Assert.Equal(0, assembler.Errors);
         }
