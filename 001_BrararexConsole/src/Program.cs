@@ -190,8 +190,8 @@ namespace BrararexConsole
                 cmdRun();
             }
 
-            // Without "/go" a "/quit" still exits here at once, before any prompt; the comment
-            // below does not match the code.
+            // Without "/go" a "/quit" is ignored, and the prompt follows.
+            quit = quit && go;
             if (quit)
             {
                 // quit does not get executed if GO isnt specified on the commandline
@@ -201,17 +201,19 @@ namespace BrararexConsole
             Console.WriteLine();
             Console.Write(">");
 
-            // The loop only ends through the "quit" command; a null from ReadLine at end of input
-            // would throw on Split.
+            // The loop ends through the "quit" command, or at the end of the input.
             while (!quit)
             {
                 cmd = Console.ReadLine();
+                if (cmd == null)
+                {
+                    break;
+                }
                 // cmdArgs keeps the original letter case, so "code" can pass a case-sensitive
                 // micro-instruction while newArgs is lowercased for matching commands.
                 cmdArgs = cmd.Split(delimiters, StringSplitOptions.RemoveEmptyEntries);
 
-                // Lowercasing also lowers file names passed to load, frm, view, md and cd, which
-                // matters on case-sensitive file systems.
+                // Commands that take a file name get it from cmdArgs, so it keeps its case.
                 cmd = cmd.ToLower();
                 newArgs = cmd.Split(delimiters, StringSplitOptions.RemoveEmptyEntries);
 
@@ -253,17 +255,17 @@ namespace BrararexConsole
 
                             case "jasm":
                                 // Compile a JASM program into machine code
-                                cmdJasm(newArgs);
+                                cmdJasm(cmdArgs);
                                 break;
 
                             case "jcc":
                                 // Compile a JCC file into JASM
-                                cmdJCC(newArgs);
+                                cmdJCC(cmdArgs);
                                 break;
 
                             case "md":
                                 // Display a section of main memory
-                                cmdMD(newArgs);
+                                cmdMD(cmdArgs);
                                 break;
 
                             case ".d0":
@@ -408,17 +410,17 @@ namespace BrararexConsole
 
                             case "frm":
                                 // Load the microcode
-                                cmdMCO(newArgs);
+                                cmdMCO(cmdArgs);
                                 break;
 
                             case "frm2":
                                 // Load the microcode (only one instruction)
-                                cmdMCO2(newArgs);
+                                cmdMCO2(cmdArgs);
                                 break;
 
                             case "load":
                                 // Load a machine code program
-                                cmdLoad(newArgs);
+                                cmdLoad(cmdArgs);
                                 break;
 
                             case "run":
@@ -453,7 +455,7 @@ namespace BrararexConsole
 
                             case "cd":
                                 // Change directory
-                                cmdCD(newArgs);
+                                cmdCD(cmdArgs);
                                 break;
 
                             case "ls":
@@ -468,7 +470,7 @@ namespace BrararexConsole
 
                             case "view":
                                 // Display or save the instruction set
-                                cmdView(newArgs);
+                                cmdView(cmdArgs);
                                 break;
 
                             case "about":
@@ -586,10 +588,9 @@ namespace BrararexConsole
         {
             int p;
 
-            // One extra slot holds "about", so "about x" becomes {"about","x","about"}; cmdHelp
-            // rejects three arguments, and a bare "about" becomes {"about","about"}, showing the
-            // "about" topic.
-            int newLen = arguments.Length + 1;
+            // A bare "about" becomes {"about","about"}, showing the "about" topic; "about x"
+            // stays {"about","x"} and shows topic x.
+            int newLen = Math.Max(arguments.Length, 2);
             string[] newArgs = new string[newLen];
 
             for (p = 0; p < arguments.Length; p++)
@@ -597,8 +598,11 @@ namespace BrararexConsole
                 newArgs[p] = arguments[p];
             }
 
-            // After the loop p equals arguments.Length, the last index of newArgs.
-            newArgs[p] = "about";
+            // After the loop p equals arguments.Length, the free slot of a bare "about".
+            if (p < newLen)
+            {
+                newArgs[p] = "about";
+            }
 
             // call the help command with about... as if help called directly
             cmdHelp(newArgs);
@@ -1233,7 +1237,7 @@ namespace BrararexConsole
             string[] allLines = new string[0];
             string[] lineParts = new string[0];
 
-            string[] sep = new string[1] { Environment.NewLine };
+            string[] sep = new string[2] { "\r\n", "\n" };
             string[] sep2 = new string[1] { " " };
 
             bool display = false;
@@ -1697,14 +1701,14 @@ namespace BrararexConsole
             {
                 a = arguments[1];
                 l = arguments[2];
-                dis = arguments[3];
+                dis = arguments[3].ToLower();
                 fil = "";
             }
             else if (arguments.Length == 5)
             {
                 a = arguments[1];
                 l = arguments[2];
-                dis = arguments[3];
+                dis = arguments[3].ToLower();
                 fil = arguments[4];
             }
             else
@@ -2309,7 +2313,7 @@ namespace BrararexConsole
             string[] lineParts = new string[0];
             string msg;
 
-            string[] sep = new string[1] { Environment.NewLine };
+            string[] sep = new string[2] { "\r\n", "\n" };
             string[] sep2 = new string[1] { " " };
 
             ushort offset = 0;
@@ -2520,9 +2524,8 @@ namespace BrararexConsole
 
             ArrayList memList = new ArrayList();
 
-            // A zero length gives finish = start - 1, so nothing is listed; with start 0 it
-            // becomes -1, and the cast to ushort yields 0xFFFF, which lists all of memory.
-            if (start <= stop)
+            // A zero length gives finish = start - 1, so nothing is listed, even from start 0.
+            if (start <= finish)
             {
                 if (dis)
                 {

@@ -12,7 +12,7 @@ public class Errors {
 
 	public Errors() {
 		count = 0;
-		errorStream = Console.Out;
+		errorStream = Console.Error;
 		errMsgFormat = "-- line {0} col {1}: {2}";
 		
 	}

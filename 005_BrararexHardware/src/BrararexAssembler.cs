@@ -364,7 +364,7 @@ namespace Brararex.Hardware
 			// error/completion comments		
 			if (error_count > 0)
 			{
-				// Errors is set only when errors were found; a clean run leaves any earlier value.
+				// Errors is set only when errors were found; assemble() has already reset it to 0.
 				this.Errors = error_count;
 				line = line + "#" + Environment.NewLine;
 				line = line + "#" + Environment.NewLine;
@@ -391,7 +391,7 @@ namespace Brararex.Hardware
 		
 		/// <summary>
 		/// Writes only the code words plus ORG and LPC lines, one per line. Errors are counted into
-		/// Errors, which is added to and not reset.
+		/// Errors, which is added to here; assemble() resets it first.
 		/// </summary>
 		public string prettyPrintMachineCode()
 		{
@@ -756,7 +756,7 @@ namespace Brararex.Hardware
 		}
 				
 		/// <summary>
-		/// A null filename does nothing, and an IOException on create abandons the save silently.
+		/// A null filename does nothing, and an IOException on create abandons the save with a message.
 		/// </summary>
 		public void performSave(string filename)
 		{
@@ -770,6 +770,7 @@ namespace Brararex.Hardware
 				}
 				catch (IOException)
 				{
+					Console.Error.WriteLine("File [" + filename + "] could not be written");
 					return;
 				}
 				
@@ -784,6 +785,7 @@ namespace Brararex.Hardware
 		/// </summary>
 		public string assemble()
 		{
+			this.Errors = 0;
 			this.initialTokenisation();
 			this.initialCoding();
 			this.processDSWReferences();
@@ -811,7 +813,7 @@ namespace Brararex.Hardware
 			string fulltext = "";
 			string[] lines = new string[0];
 			string[] delim;
-			string[] lineDelim = {Environment.NewLine};
+			string[] lineDelim = {"\r\n", "\n"};
 
 			delim = lineDelim;
 			if (File.Exists(filename))
@@ -869,7 +871,7 @@ namespace Brararex.Hardware
 				{
 					s = s + ch;
 				}
-				else if (ch == '\'')
+				else if (ch == '\'' && comment == false)
 				{
 					if (previousChar == '\\')
 					{
@@ -1331,9 +1333,12 @@ namespace Brararex.Hardware
 							count++;
 							sra = sra + supportMethods.FormatUshort(value, Base.hex, 2);
 						}
+						else if (ch > 255)
+						{
+							tag = addString(tag, "error|DC.B value not a valid byte");
+						}
 						else if (ch != '\\')
 						{
-							// Convert.ToByte on a char throws for characters above 255.
 							b = Convert.ToByte(ch);
 							value = b;
 							count++;
@@ -1381,7 +1386,10 @@ namespace Brararex.Hardware
 				}
 				cc++;
 			}
-			tag = addString(tag, t);
+			if (sra != "")
+			{
+				tag = addString(tag, t);
+			}
 			
 			result.Add(tag);
 			result.Add(comment);

@@ -992,6 +992,10 @@ namespace Brararex.Hardware
 				case PSRflag.E:
 					flag = maskE;
 					break;
+
+				case PSRflag.S:
+					flag = maskS;
+					break;
 			}
 			if ((Register[PSR] & flag) == 0)
 				state = 0;

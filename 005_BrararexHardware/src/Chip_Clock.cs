@@ -121,8 +121,9 @@ namespace Brararex.Hardware
 				// example, at 12:34 this gives (720+34)%360+1 = 35.
 				sinceBeginning = (UInt16)((calcMinutes * 60 + calcSeconds) % 360 + 1);
 
-				// if the time is equal to our stored request
-				if (internalTimer == sinceBeginning)
+				// if the time has reached our stored request, counting round the 360 ticks, so a
+				// poll that comes late still raises the tick
+				if (internalTimer != 0 && (sinceBeginning + 360 - internalTimer) % 360 < 360 - memory[TIMER])
 				{
 					// raise a tick interrupt
 					vector = 0x06;

@@ -553,7 +553,7 @@ namespace Brararex.Hardware
             string strFileContents = "";
             string error = "";
             string[] os = new string[0];		// Original lines of argument strings
-            string[] newlineChar2 = {Environment.NewLine};
+            string[] newlineChar2 = {"\r\n", "\n"};
             ArrayList tl;
 
             string strMicroInstruction;
@@ -728,7 +728,7 @@ namespace Brararex.Hardware
             string error = "";
             string[] params_tokens = new string[0];
             string[] argvals;		// Original lines of argument strings
-            string[] delimseperator = { Environment.NewLine };
+            string[] delimseperator = { "\r\n", "\n" };
             string[] seperator = { " " };
             string[] delimiter2 = { "!" };
 

@@ -40,6 +40,12 @@ namespace Brararex.Tests
             string saved = Path.Combine(dir, "a.asm");
             assembler.performSave(saved);
             Assert.Equal(code, File.ReadAllText(saved));
+
+            // a source with CR LF line ends gives the same code
+            string source = Path.Combine(dir, "a.src");
+            File.WriteAllText(source, File.ReadAllText(source).Replace("\n", "\r\n"));
+            assembler.loadAssemblyCode(source);
+            Assert.Equal(code, assembler.assemble());
         }
 
         [Fact]
@@ -50,7 +56,7 @@ namespace Brararex.Tests
                 "size    EQU  3\n" +
                 "        ORG  $0200\n" +
                 "        LPC  $0204\n" +
-                "        DC.B 'AB',1\n" +
+                "        DC.B 'AB',1             * it's two letters\n" +
                 "        DC.B 'a\\tb\\n',0\n" +
                 "        DC.B 'it\\'s'\n" +
                 "        DC.B 'a\\\\n',0           * an escaped backslash, then n\n" +
@@ -78,7 +84,8 @@ namespace Brararex.Tests
                 "        FOO  D0\n" +
                 "        DC.W $12G4\n" +
                 "        MOVE #1, D0\n" +
-                "        JMP  nowhere\n");
+                "        JMP  nowhere\n" +
+                "        DC.B 'a\u20ACb'\n");
 
             string listing = assembler.assemble();
 
@@ -87,8 +94,9 @@ namespace Brararex.Tests
             Assert.Contains("# Error : data is not a 16-bit number", listing);
             Assert.Contains("# Error : wrong number of tokens on line", listing);
             Assert.Contains("# Error : Invalid string reference nowhere", listing);
-            Assert.Contains("# Assembly completed with 5 errors", listing);
-            Assert.Equal(5, assembler.Errors);
+            Assert.Contains("# Error : DC.B value not a valid byte", listing);
+            Assert.Contains("# Assembly completed with 6 errors", listing);
+            Assert.Equal(6, assembler.Errors);
         }
     }
 }

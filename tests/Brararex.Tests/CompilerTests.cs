@@ -56,8 +56,9 @@ namespace Brararex.Tests
 
             string[] run = Programs.Run("scmm.exe", "bad.cmm", "", dir);
 
-            Assert.Equal("-- line 1 col 9: uint expected\n-- line 5 col 1: \";\" expected\n", run[0]);
-            Assert.Equal("Compilation failed with 2 errors\n", run[1]);
+            Assert.Equal("", run[0]);
+            Assert.Equal("-- line 1 col 9: uint expected\n-- line 5 col 1: \";\" expected\n" +
+                "Compilation failed with 2 errors\n", run[1]);
         }
 
         [Fact]

@@ -30,13 +30,16 @@ namespace Brararex.Tests
         public void LoadReportsBadLinesAndTheNewPcAndLoadsTheRest()
         {
             Programs.WriteFile(dir, "bad.mc", "ORG $0200\nLPC $0200\n1234\nxyz\n5678\nORG\n");
+            File.WriteAllText(Path.Combine(dir, "crlf.mc"), "ORG $0300\r\n4321\r\n");
 
-            string output = Programs.Console("load bad.mc\nmd $200 2", dir);
+            string output = Programs.Console("load bad.mc\nmd $200 2\nload crlf.mc\nmd $300 1", dir);
 
             Assert.Contains("PC=0200", output);
             Assert.Contains("Invalid data value at line 4", output);
             Assert.Contains("Invalid data value at line 6", output);
             Assert.Contains("0200 : 1234 5678", output);
+            // a file with CR LF line ends loads too
+            Assert.Contains("0300 : 4321", output);
         }
 
         [Fact]
@@ -238,7 +241,8 @@ namespace Brararex.Tests
                 "jcc none.cmm out.src\njcc bad.cmm out.src\njcc a.cmm\njasm none.src out.mc\njasm a.src\nquit\n", dir);
 
             Assert.Contains("Source file does not exist", run[0]);
-            Assert.Contains("-- line 1 col 9: uint expected\nCompilation failed with 1 error", run[0]);
+            Assert.Contains("-- line 1 col 9: uint expected", run[1]);
+            Assert.Contains("Compilation failed with 1 error", run[0]);
             Assert.False(File.Exists(Path.Combine(dir, "out.src")));
             Assert.Contains("File [none.src] not found in local or environment locations", run[1]);
             Assert.False(File.Exists(Path.Combine(dir, "out.mc")));
