@@ -7,11 +7,7 @@ namespace Brararex.Hardware
     {
         public static string FormatUshort(ushort number, Base b)
         {
-            string t = "";
-
-            t = FormatUshort(number, b, 4);
-
-            return t;
+            return FormatUshort(number, b, 4);
         }
 
         public static string FormatUshort(ushort number, Base b, int padding)
@@ -72,7 +68,7 @@ namespace Brararex.Hardware
                         digit = baseChar(cbase, 10);
                         // 0xff is the marker for a bad digit. It cannot be mistaken for a real
                         // digit, because the largest digit value is 15.
-                        if (digit == unchecked((int)0xff))
+                        if (digit == 0xff)
                             return 0;                       // not a number for the base being tested - false
                         total = total * 10 + digit;
                     }
@@ -95,7 +91,7 @@ namespace Brararex.Hardware
                     {
                         cbase = value.Substring(value_index, 1);
                         digit = baseChar(cbase, 8);
-                        if (digit == unchecked((int)0xff))
+                        if (digit == 0xff)
                             return 0;                       // not a number for the base being tested - false
                         total = total * 8 + digit;
                     }
@@ -113,7 +109,7 @@ namespace Brararex.Hardware
                     {
                         cbase = value.Substring(value_index, 1);
                         digit = baseChar(cbase, 2);
-                        if (digit == unchecked((int)0xff))
+                        if (digit == 0xff)
                             return 0;                       // not a number for the base being tested - false
                         total = total * 2 + digit;
                     }
@@ -136,7 +132,7 @@ namespace Brararex.Hardware
                     {
                         cbase = value.Substring(value_index, 1);
                         digit = baseChar(cbase, 16);
-                        if (digit == unchecked((int)0xff))
+                        if (digit == 0xff)
                             return 0;                       // not a number for the base being tested - false
                         total = total * 16 + digit;
                     }
@@ -170,13 +166,13 @@ namespace Brararex.Hardware
                     switch (c)
                     {
                         case "0":
-                            val = (int)0;
+                            val = 0;
                             break;
                         case "1":
-                            val = (int)1;
+                            val = 1;
                             break;
                         default:
-                            val = unchecked((int)0xff);
+                            val = 0xff;
                             break;
                     }
                     break;
@@ -184,31 +180,31 @@ namespace Brararex.Hardware
                     switch (c)
                     {
                         case "0":
-                            val = (int)0;
+                            val = 0;
                             break;
                         case "1":
-                            val = (int)1;
+                            val = 1;
                             break;
                         case "2":
-                            val = (int)2;
+                            val = 2;
                             break;
                         case "3":
-                            val = (int)3;
+                            val = 3;
                             break;
                         case "4":
-                            val = (int)4;
+                            val = 4;
                             break;
                         case "5":
-                            val = (int)5;
+                            val = 5;
                             break;
                         case "6":
-                            val = (int)6;
+                            val = 6;
                             break;
                         case "7":
-                            val = (int)7;
+                            val = 7;
                             break;
                         default:
-                            val = unchecked((int)0xff);
+                            val = 0xff;
                             break;
                     }
                     break;
@@ -216,37 +212,37 @@ namespace Brararex.Hardware
                     switch (c)
                     {
                         case "0":
-                            val = (int)0;
+                            val = 0;
                             break;
                         case "1":
-                            val = (int)1;
+                            val = 1;
                             break;
                         case "2":
-                            val = (int)2;
+                            val = 2;
                             break;
                         case "3":
-                            val = (int)3;
+                            val = 3;
                             break;
                         case "4":
-                            val = (int)4;
+                            val = 4;
                             break;
                         case "5":
-                            val = (int)5;
+                            val = 5;
                             break;
                         case "6":
-                            val = (int)6;
+                            val = 6;
                             break;
                         case "7":
-                            val = (int)7;
+                            val = 7;
                             break;
                         case "8":
-                            val = (int)8;
+                            val = 8;
                             break;
                         case "9":
-                            val = (int)9;
+                            val = 9;
                             break;
                         default:
-                            val = unchecked((int)0xff);
+                            val = 0xff;
                             break;
                     }
                     break;
@@ -254,66 +250,66 @@ namespace Brararex.Hardware
                     switch (c)
                     {
                         case "0":
-                            val = (int)0;
+                            val = 0;
                             break;
                         case "1":
-                            val = (int)1;
+                            val = 1;
                             break;
                         case "2":
-                            val = (int)2;
+                            val = 2;
                             break;
                         case "3":
-                            val = (int)3;
+                            val = 3;
                             break;
                         case "4":
-                            val = (int)4;
+                            val = 4;
                             break;
                         case "5":
-                            val = (int)5;
+                            val = 5;
                             break;
                         case "6":
-                            val = (int)6;
+                            val = 6;
                             break;
                         case "7":
-                            val = (int)7;
+                            val = 7;
                             break;
                         case "8":
-                            val = (int)8;
+                            val = 8;
                             break;
                         case "9":
-                            val = (int)9;
+                            val = 9;
                             break;
                         case "a":
                         case "A":
-                            val = (int)10;
+                            val = 10;
                             break;
                         case "b":
                         case "B":
-                            val = (int)11;
+                            val = 11;
                             break;
                         case "c":
                         case "C":
-                            val = (int)12;
+                            val = 12;
                             break;
                         case "d":
                         case "D":
-                            val = (int)13;
+                            val = 13;
                             break;
                         case "e":
                         case "E":
-                            val = (int)14;
+                            val = 14;
                             break;
                         case "f":
                         case "F":
-                            val = (int)15;
+                            val = 15;
                             break;
                         default:
-                            val = unchecked((int)0xff);
+                            val = 0xff;
                             break;
                     }
                     break;
                 default:		// Invalid base given
-                    val = unchecked((int)0xff);
+                    val = 0xff;
                     break;
             }
 
