@@ -48,7 +48,7 @@ namespace Brararex.Hardware
 				case IDR:
 					value = memory[address];
 					// Reading the data clears the input-ready status.
-					memory[1] = 0;
+					memory[ISR] = 0;
 					break;
 
 				case ISR:
@@ -56,9 +56,9 @@ namespace Brararex.Hardware
 					// 0 on repeated ISR reads.
 					if (charinIDR && InputSemaphore.Release())
 					{
-						memory[1] = 1;
+						memory[ISR] = 1;
 						charinIDR = false;
-						memory[0] = IDRchar;
+						memory[IDR] = IDRchar;
 					}
 					value = memory[address];
 					break;

@@ -55,12 +55,9 @@ namespace Brararex.Hardware
             }
         }
 
-        /// <summary>
-        /// This loop uses the literal 40960, so it must be kept equal to SIZE.
-        /// </summary>
         public override void HardReset()
         {
-            for (int i = 0; i < 40960; i++)
+            for (int i = 0; i < SIZE; i++)
                 memory[i] = 0;
         }
 
