@@ -218,8 +218,6 @@ namespace Brararex.Hardware
 					// Since maskC is bit 0, this yields 0 or 1 directly, so the carry can be added
 					// as is.
 					result = Register[PSR] & maskC;
-					if (result == 1)
-						result = 1;
 					result = Register[ALUX] + Register[ALUY] + result;
 					Register[ALUR] = (UInt16)result;
 
@@ -327,7 +325,7 @@ namespace Brararex.Hardware
 					// Re-inserting the sign bit makes this an arithmetic shift. For example,
 					// 0x8004 becomes 0x4002 and then 0xC002.
 					if ((Register[ALUX] & maskS) == maskS)
-						Register[ALUR] += 0x8000;
+						Register[ALUR] += maskS;
 				
 					if ((Register[ALUX] & maskC) == maskC)
 						SetFlag(PSRflag.C, 1);
@@ -368,7 +366,7 @@ namespace Brararex.Hardware
 					if ((Register[ALUX] & maskC) == maskC)
 					{
 						SetFlag(PSRflag.C, 1);
-						Register[ALUR] += 0x8000;
+						Register[ALUR] += maskS;
 					}
 					else
 						SetFlag(PSRflag.C, 0);
@@ -756,15 +754,13 @@ namespace Brararex.Hardware
 
 		public void RunInterruptCycle(ref Memory Memory)
 		{
-			UInt16 opcode = 0x101;
-			RunMicroInstructionSet(opcode, ref Memory);
+			RunMicroInstructionSet(INTERRUPT, ref Memory);
 		}
 
 		public void RunFetchCycle(ref Memory Memory)
 		{
 			// run a fetch cycle
-			UInt16 opcode = 0x100;
-			RunMicroInstructionSet(opcode, ref Memory);
+			RunMicroInstructionSet(FETCH, ref Memory);
 		}
 
 		public void RunExecuteCycle(ref Memory Memory)
@@ -1054,7 +1050,7 @@ namespace Brararex.Hardware
 			if (value == 0)
 				Register[PSR] &= (UInt16)~bit;
 			else
-				Register[PSR] |= (UInt16)bit;
+				Register[PSR] |= bit;
 		}
 
 		public Boolean IsRunning
@@ -1100,25 +1096,25 @@ namespace Brararex.Hardware
 				// PSR unchanged.
 				if ((vnum >= 0) && (vnum <= 7))
 				{
-					intermed = (int)(vnum/4);
+					intermed = vnum/4;
 					if (intermed == 1)
 						newControlBits = Register[PSR] | maskv3;
 					else
 						newControlBits = Register[PSR] & ~maskv3;
 					Register[PSR] = (UInt16)newControlBits;
 
-					intermed = (int)(vnum%4);
+					intermed = vnum%4;
 					vnum = (UInt16)intermed;
-					intermed = (int)(vnum/2);
+					intermed = vnum/2;
 					if (intermed == 1)
 						newControlBits = Register[PSR] | maskv2;
 					else
 						newControlBits = Register[PSR] & ~maskv2;
 					Register[PSR] = (UInt16)newControlBits;
 
-					intermed = (int)(vnum%2);
+					intermed = vnum%2;
 					vnum = (UInt16)intermed;
-					intermed = (int)(vnum/1);
+					intermed = vnum/1;
 					if (intermed == 1)
 						newControlBits = Register[PSR] | maskv1;
 					else
@@ -1175,7 +1171,7 @@ namespace Brararex.Hardware
 
 		private void UpdateFlagN()
 		{
-			if ((Register[ALUR] & maskS) == (UInt16)maskS)
+			if ((Register[ALUR] & maskS) == maskS)
 				SetFlag(PSRflag.N, 1);
 			else
 				SetFlag(PSRflag.N, 0);
