@@ -67,7 +67,6 @@ namespace Brararex.Hardware
 		public string getTokenSet()
 		{
 			string result = "";
-			result = "";
 			ArrayList values;
 			for (int i = 0; i < this.tokenSet.Count; i++)
 			{
@@ -242,7 +241,6 @@ namespace Brararex.Hardware
 			int error_count = 0;
 			ushort pc = 0;
 
-			line = "";
 			line = line + "#-------------------------------------------------------------------------------" + Environment.NewLine;
 			line = line + "# Copyright (c) 2009, Alex Q. Sample" + Environment.NewLine;
 			line = line + "# V0.1 (11-Aug-2009)" + Environment.NewLine;
@@ -275,12 +273,12 @@ namespace Brararex.Hardware
 						temp = splits[j].Split(delimiterChar2);
 						switch (temp[0])
 						{
-							case (("lpc")):
+							case "lpc":
 								supportMethods.isNumber(temp[1], ref value);
 								line = line + "LPC $" + supportMethods.FormatUshort(value, Base.hex).ToUpper();
 								line = line + " # " + supportMethods.FormatUshort(pc, Base.hex).ToUpper() + " # ";
 								break;
-							case (("org")):
+							case "org":
 								supportMethods.isNumber(temp[1], ref value);
 								line = line + "ORG $" + supportMethods.FormatUshort(value, Base.hex).ToUpper();
 								// ORG moves the listing address, so later words show their real
@@ -288,13 +286,13 @@ namespace Brararex.Hardware
 								pc = value;
 								line = line + " # " + supportMethods.FormatUshort(pc, Base.hex).ToUpper() + " # ";
 								break;
-							case (("actual")):
+							case "actual":
 								supportMethods.isNumber(temp[1], ref value);
 								line = line + supportMethods.FormatUshort(value, Base.hex).ToUpper() + "     ";
 								line = line + " # " + supportMethods.FormatUshort(pc, Base.hex).ToUpper() + " # ";
 								pc++;
 								break;
-							case (("error")):
+							case "error":
 								error_count++;
 								line = line + "         ";
 								line = line + " # " + supportMethods.FormatUshort(pc, Base.hex).ToUpper() + " # ";
@@ -403,7 +401,6 @@ namespace Brararex.Hardware
 			string[] temp;
 			ushort value = 0;
 
-			line = "";
 			for (int i = 0; i < this.intermediateMachineCode.Count; i++)
 			{
 				line_items = (ArrayList) this.intermediateMachineCode[i];
@@ -415,22 +412,22 @@ namespace Brararex.Hardware
 						temp = s.Split(delimiterChar2);
 						switch (temp[0])
 						{
-							case (("lpc")):
+							case "lpc":
 								supportMethods.isNumber(temp[1], ref value);
 								line = line + "LPC $" + supportMethods.FormatUshort(value, Base.hex).ToUpper();
 								line = line + Environment.NewLine;
 								break;
-							case (("org")):
+							case "org":
 								supportMethods.isNumber(temp[1], ref value);
 								line = line + "ORG $" + supportMethods.FormatUshort(value, Base.hex).ToUpper();
 								line = line + Environment.NewLine;
 								break;
-							case (("actual")):
+							case "actual":
 								supportMethods.isNumber(temp[1], ref value);
 								line = line + supportMethods.FormatUshort(value, Base.hex).ToUpper();
 								line = line + Environment.NewLine;
 								break;
-							case (("error")):
+							case "error":
 								this.Errors++;
 								break;
 						}
@@ -704,33 +701,33 @@ namespace Brararex.Hardware
 							string[] temp = splits[j].Split(delimiterChar2);
 							switch (temp[0])
 							{
-								case (("frm")):
+								case "frm":
 									break;
-								case (("lpc")):
+								case "lpc":
 									break;
-								case (("error")):
+								case "error":
 									break;
-								case (("org")):
+								case "org":
 									// When the ORG value fails to parse, address may still be
 									// changed by the ref argument; processORG has already rejected
 									// non-numbers.
 									supportMethods.isNumber(temp[1], ref address);
 									break;
-								case (("actual")):
+								case "actual":
 									address++;
 									break;
-								case (("symbol")):
+								case "symbol":
 									address++;
 									break;
-								case (("dis_symbol")):
+								case "dis_symbol":
 									address++;
 									break;
-								case (("setsymbol")):
+								case "setsymbol":
 									// Remove before Add so a label defined twice keeps its last
 									// address instead of throwing on a duplicate key. This also
 									// overwrites an EQU symbol of the same name.
-									this.SymbolTable.Remove(temp[1].ToString());
-									this.SymbolTable.Add(temp[1].ToString(), address);
+									this.SymbolTable.Remove(temp[1]);
+									this.SymbolTable.Add(temp[1], address);
 									
 									// blank out the setsymbol token
 									flag = true;
@@ -812,15 +809,13 @@ namespace Brararex.Hardware
 			ArrayList result = new ArrayList();
 			string fulltext = "";
 			string[] lines = new string[0];
-			string[] delim;
 			string[] lineDelim = {"\r\n", "\n"};
 
-			delim = lineDelim;
 			if (File.Exists(filename))
 			{
 				fulltext = File.ReadAllText(filename);
 				
-				lines = fulltext.Split(delim, StringSplitOptions.None);
+				lines = fulltext.Split(lineDelim, StringSplitOptions.None);
 				
 				for (int i=0; i<lines.Length; i++)
 				{
@@ -853,7 +848,7 @@ namespace Brararex.Hardware
 				ch = a[i];
 				if (ch == ' ' && inString == false)
 				{
-					if (s.ToString() != "")
+					if (s != "")
 					{
 						result.Add(s);
 						s = "";
@@ -900,7 +895,7 @@ namespace Brararex.Hardware
 				// An escape ends at its second character, so that one starts no new escape.
 				previousChar = (previousChar == '\\') ? '0' : ch;
 			}
-			if (s.ToString() != "")
+			if (s != "")
 			{
 				result.Add(s);
 			}
@@ -922,7 +917,7 @@ namespace Brararex.Hardware
 			string upperLine;
 			
 			_line = line.Replace('\t', ' ');
-			upperLine = _line.ToString().ToUpper();
+			upperLine = _line.ToUpper();
 			
 			values = _line.Split(delimiterChar, StringSplitOptions.RemoveEmptyEntries);
 
@@ -934,7 +929,7 @@ namespace Brararex.Hardware
 					// A label is recognised only when the line has no leading space or tab.
 					if (line.StartsWith(values[0]))
 					{
-						// line begins with topt label
+						// line begins with a label
 						result.Add("L");
 						i = 2;
 					}
@@ -1007,9 +1002,6 @@ namespace Brararex.Hardware
 			string instruction = "";
 			string data = "";
 
-			label = "";
-			instruction = "";
-			data = "";
 			normal = a;
 			
 			
@@ -1145,7 +1137,7 @@ namespace Brararex.Hardware
 				}
 				if (found)
 				{
-					supportMethods.updateFileLocation(ref filename, "BRARAREX");
+					supportMethods.updateFileLocation(ref filename, globalConstants.envName);
 					lineTokens = LoadAssemblerSourceFile(filename);
 					// A missing include file gives an empty list, so the USE line simply
 					// disappears.
@@ -1533,7 +1525,6 @@ namespace Brararex.Hardware
 			string comment = a[3].ToString();
 			string temp = "";
 			string[] words = new string[0];
-			string[] delim;
 			string s;
 			ushort value;
 			string[] delimiterChar = {","};
@@ -1544,8 +1535,7 @@ namespace Brararex.Hardware
 			{
 				temp = "setsymbol|" + label;
 			}
-			delim = delimiterChar;
-			words = data.Split(delim, StringSplitOptions.RemoveEmptyEntries);
+			words = data.Split(delimiterChar, StringSplitOptions.RemoveEmptyEntries);
 			
 			for (int i=0; i<words.Length; i++)
 			{
@@ -1757,32 +1747,32 @@ namespace Brararex.Hardware
 				{
 					if (!string.Equals(frm[i], src[i], StringComparison.CurrentCultureIgnoreCase))
 					{
-						if ((string.Equals(frm[i], "addr", StringComparison.CurrentCultureIgnoreCase) && src[i].StartsWith("actual|", StringComparison.CurrentCultureIgnoreCase)))
+						if (string.Equals(frm[i], "addr", StringComparison.CurrentCultureIgnoreCase) && src[i].StartsWith("actual|", StringComparison.CurrentCultureIgnoreCase))
 						{
 							continue;
 						}
-						else if ((string.Equals(frm[i], "addr", StringComparison.CurrentCultureIgnoreCase) && src[i].StartsWith("symbol|", StringComparison.CurrentCultureIgnoreCase)))
+						else if (string.Equals(frm[i], "addr", StringComparison.CurrentCultureIgnoreCase) && src[i].StartsWith("symbol|", StringComparison.CurrentCultureIgnoreCase))
 						{
 							continue;
 						}
-      					else if ((string.Equals(frm[i], "data", StringComparison.CurrentCultureIgnoreCase) && src[i].StartsWith("symbol|", StringComparison.CurrentCultureIgnoreCase)))
+      					else if (string.Equals(frm[i], "data", StringComparison.CurrentCultureIgnoreCase) && src[i].StartsWith("symbol|", StringComparison.CurrentCultureIgnoreCase))
 						{
 							continue;
 						}
-      					else if ((string.Equals(frm[i], "data", StringComparison.CurrentCultureIgnoreCase) && src[i].StartsWith("actual|", StringComparison.CurrentCultureIgnoreCase)))
+      					else if (string.Equals(frm[i], "data", StringComparison.CurrentCultureIgnoreCase) && src[i].StartsWith("actual|", StringComparison.CurrentCultureIgnoreCase))
 						{
 							continue;
 						}
 						
-						else if ((string.Equals(frm[i], "dis", StringComparison.CurrentCultureIgnoreCase) && src[i].StartsWith("symbol|", StringComparison.CurrentCultureIgnoreCase)))
+						else if (string.Equals(frm[i], "dis", StringComparison.CurrentCultureIgnoreCase) && src[i].StartsWith("symbol|", StringComparison.CurrentCultureIgnoreCase))
 						{
 							continue;
 						}
-						else if ((string.Equals(frm[i], "dis", StringComparison.CurrentCultureIgnoreCase) && src[i].StartsWith("actual|", StringComparison.CurrentCultureIgnoreCase)))
+						else if (string.Equals(frm[i], "dis", StringComparison.CurrentCultureIgnoreCase) && src[i].StartsWith("actual|", StringComparison.CurrentCultureIgnoreCase))
 						{
 							continue;
 						}
-						else if ((string.Equals(frm[i], "R", StringComparison.CurrentCultureIgnoreCase) && src[i].StartsWith("register|", StringComparison.CurrentCultureIgnoreCase)))
+						else if (string.Equals(frm[i], "R", StringComparison.CurrentCultureIgnoreCase) && src[i].StartsWith("register|", StringComparison.CurrentCultureIgnoreCase))
 						{
 							if (regCount == 0)
 							{
@@ -1835,34 +1825,34 @@ namespace Brararex.Hardware
 				values[1] = values[1].ToLower();
 				switch (values[1])
 				{
-					case (("d0")):
+					case "d0":
 						result = 0x00;
 						break;
-					case (("d1")):
+					case "d1":
 						result = 0x01;
 						break;
-					case (("d2")):
+					case "d2":
 						result = 0x02;
 						break;
-					case (("d3")):
+					case "d3":
 						result = 0x03;
 						break;
-					case (("d4")):
+					case "d4":
 						result = 0x04;
 						break;
-					case (("d5")):
+					case "d5":
 						result = 0x05;
 						break;
-					case (("d6")):
+					case "d6":
 						result = 0x06;
 						break;
-					case (("d7")):
+					case "d7":
 						result = 0x07;
 						break;
-					case (("usp")):
+					case "usp":
 						result = 0x08;
 						break;
-					case (("ssp")):
+					case "ssp":
 						result = 0x09;
 						break;
 

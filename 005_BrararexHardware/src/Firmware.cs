@@ -478,7 +478,7 @@ namespace Brararex.Hardware
                 {
                     // Runs of spaces produce no empty tokens, because an empty buffer is never
                     // added.
-                    if (b.ToString() != "")
+                    if (b != "")
                     {
                         a.Add(b);
                         b = "";
@@ -537,7 +537,7 @@ namespace Brararex.Hardware
             }
 
             // Add last token
-            if (b.ToString() != "")
+            if (b != "")
                 a.Add(b);
 
             return a;
@@ -579,7 +579,6 @@ namespace Brararex.Hardware
                 // Process each line of firmware
                 for (x = 0; x < os.Length; x++)
                 {
-                    tl = new ArrayList();
                     strToken = os[x];
 
                     tl = readTokens(strToken);
@@ -787,7 +786,7 @@ namespace Brararex.Hardware
                                             cur_opcode = INTERRUPT;
                                             this.clearOpcode(cur_opcode);
                                         }
-                                        else if (supportMethods.isNumber(tstr[1].ToString(), ref outbound) == 0)
+                                        else if (supportMethods.isNumber(tstr[1], ref outbound) == 0)
                                         {
                                             linenum = x + 1;
                                             error = "Invalid opcode at line " + linenum;
