@@ -90,7 +90,7 @@ namespace BrararexConsole
 			else
 			{
             	// Now, change the default firmware file to a fully qualified path
-            	Brararex.Hardware.supportMethods.updateFileLocation(ref instructionSet, "BRARAREX");
+            	Brararex.Hardware.supportMethods.updateFileLocation(ref instructionSet, globalConstants.envName);
 				
 				// Firmware load will not update the PC
 				CPU.LoadFirmware(instructionSet);
@@ -144,7 +144,7 @@ namespace BrararexConsole
 
                         if (cmdArgs.Length > 1)
                         {
-                            Brararex.Hardware.supportMethods.updateFileLocation(ref cmdArgs[1], "BRARAREX");
+                            Brararex.Hardware.supportMethods.updateFileLocation(ref cmdArgs[1], globalConstants.envName);
                             LoadProgram(cmdArgs[1],ref CPU);
                         }
                         break;
@@ -154,7 +154,7 @@ namespace BrararexConsole
 						// Firmware load will not update the PC
                         if (cmdArgs.Length > 1)
                         {
-                        	Brararex.Hardware.supportMethods.updateFileLocation(ref cmdArgs[1], "BRARAREX");
+                        	Brararex.Hardware.supportMethods.updateFileLocation(ref cmdArgs[1], globalConstants.envName);
 							CPU.LoadFirmware(cmdArgs[1]);
 							showMessages();
                         }
@@ -755,7 +755,7 @@ namespace BrararexConsole
             if (arguments.Length == 2)
             {
                 Brararex.Hardware.Chip card;
-                switch ((arguments[1]))
+                switch (arguments[1])
                 {
                     case "io":
                         card = Memory.ioChip;
@@ -812,7 +812,7 @@ namespace BrararexConsole
                 return;
             }
 
-            switch ((arguments[1]))
+            switch (arguments[1])
             {
                 case "io":
                     card = Memory.ioChip;
@@ -1186,7 +1186,7 @@ namespace BrararexConsole
         {
             if (arguments.Length == 2)
             {
-                Brararex.Hardware.supportMethods.updateFileLocation(ref arguments[1], "BRARAREX");
+                Brararex.Hardware.supportMethods.updateFileLocation(ref arguments[1], globalConstants.envName);
                 LoadProgram(arguments[1], ref CPU);
             }
             else
@@ -1202,7 +1202,7 @@ namespace BrararexConsole
             if (arguments.Length == 2)
             {
             	// Allow emvars... to be used to specify this location
-                Brararex.Hardware.supportMethods.updateFileLocation(ref arguments[1], "BRARAREX");
+                Brararex.Hardware.supportMethods.updateFileLocation(ref arguments[1], globalConstants.envName);
                 CPU.LoadFirmware(arguments[1]);
 				showMessages();
 				
@@ -1219,7 +1219,7 @@ namespace BrararexConsole
         {
             if (arguments.Length == 2)
             {
-                Brararex.Hardware.supportMethods.updateFileLocation(ref arguments[1], "BRARAREX");
+                Brararex.Hardware.supportMethods.updateFileLocation(ref arguments[1], globalConstants.envName);
                 CPU.LoadFirmware2(arguments[1]);
 				showMessages();
             }
@@ -1249,7 +1249,7 @@ namespace BrararexConsole
             // HCO is a semi-literate language?  The Help file can be edited to display
             // what you want to see, because the code dont interpret the content of the file.
 
-            Brararex.Hardware.supportMethods.updateFileLocation(ref HCOfile, "BRARAREX");
+            Brararex.Hardware.supportMethods.updateFileLocation(ref HCOfile, globalConstants.envName);
 
             if (arguments.Length == 1)
             {
@@ -1349,7 +1349,6 @@ namespace BrararexConsole
         private static void cmdRun()
         {
             ConsoleKeyInfo k = new ConsoleKeyInfo();
-            k = default(ConsoleKeyInfo);
             bool skipMessage = false;
             string outputStream = "";
 
@@ -1394,7 +1393,7 @@ namespace BrararexConsole
                         // Write the lower byte of the key code value into the next 
                         // memory area, so that the low level software/firmware/hardware
                         // can read it when it needs to.
-                        Memory.Write(Memory.ioChip.BaseAddress, (ushort)(((ushort)k.KeyChar) & 0x7F));
+                        Memory.Write(Memory.ioChip.BaseAddress, (ushort)(k.KeyChar & 0x7F));
                     }
                 }
 				
@@ -1674,7 +1673,7 @@ namespace BrararexConsole
             StreamWriter fileStream;
             // With only an address, ten words are shown; the count is kept as a string so the same
             // parser handles it.
-            int handyNumber = 10;
+            int defaultLength = 10;
 
             string[] leftPart = new string[0];
 
@@ -1686,7 +1685,7 @@ namespace BrararexConsole
             if (arguments.Length == 2)
             {
                 a = arguments[1];
-                l = "^" + handyNumber;
+                l = "^" + defaultLength;
                 dis = "nodis";
                 fil = "";
             }
@@ -1803,7 +1802,7 @@ namespace BrararexConsole
             // Assemble <source> with the instruction set into machine code in <output>
             if (arguments.Length == 3)
             {
-                Brararex.Hardware.supportMethods.updateFileLocation(ref arguments[1], "BRARAREX");
+                Brararex.Hardware.supportMethods.updateFileLocation(ref arguments[1], globalConstants.envName);
                 BrararexAssembler assembler = new BrararexAssembler();
                 assembler.loadFirmware(instructionSet);
                 // A missing source is reported by the assembler itself
@@ -1828,7 +1827,7 @@ namespace BrararexConsole
             // Compile the C-- <source> into the assembler listing in <output>
             if (arguments.Length == 3)
             {
-                Brararex.Hardware.supportMethods.updateFileLocation(ref arguments[1], "BRARAREX");
+                Brararex.Hardware.supportMethods.updateFileLocation(ref arguments[1], globalConstants.envName);
                 if (File.Exists(arguments[1]))
                 {
                     Parser parser = new Parser(new Scanner(arguments[1]));
@@ -2043,7 +2042,7 @@ namespace BrararexConsole
             string file = "";
             string dir = "";
 
-            currentDir = System.Environment.GetEnvironmentVariable("BRARAREX");
+            currentDir = System.Environment.GetEnvironmentVariable(globalConstants.envName);
 
             // A null from GetEnvironmentVariable means the variable is unset, kept apart from a
             // value that names no directory.
@@ -2487,7 +2486,7 @@ namespace BrararexConsole
         private static void BF(ushort start, ushort stop, ushort value)
         {
             // Block Fill
-            if ((start <= stop))
+            if (start <= stop)
             {
                 // p is an int so stop = 0xFFFF ends the loop instead of wrapping the counter.
                 for (int p = start; p <= stop; p++)

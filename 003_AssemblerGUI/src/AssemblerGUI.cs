@@ -28,7 +28,7 @@ namespace AssemblerGUI
             //set firmware location.
             string firmware = "firmware.frm";
             // The path is passed by ref, so this call may replace it before it is loaded.
-            supportMethods.updateFileLocation(ref firmware, "BRARAREX");
+            supportMethods.updateFileLocation(ref firmware, globalConstants.envName);
             // Firmware is loaded at start-up because the firmware button is hidden, so this is the
             // only load a user gets by default.
             assembler.loadFirmware(firmware);
