@@ -15,7 +15,7 @@ namespace Brararex.FirmwareBuilder
             Messages messages = new Messages();
             CPU cpu = new CPU(ref messages);
             string firmware = "firmware.frm";
-            supportMethods.updateFileLocation(ref firmware, "BRARAREX");
+            supportMethods.updateFileLocation(ref firmware, globalConstants.envName);
             cpu.LoadFirmware(firmware);
 
             formFirmware form = new formFirmware();
